@@ -156,7 +156,7 @@ namespace MinoTia.EVS.CTSEdit.Utils
             }
             catch
             {
-                return null;
+                throw;
             }
             finally
             {

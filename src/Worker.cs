@@ -27,6 +27,12 @@ namespace MinoTia.EVS.CTSEdit.Utils
                 bool isTimedout = ar.AsyncWaitHandle.WaitOne(timeout == 0 ? -1 : timeout, false);
                 if (!isTimedout)
                 {
+                    ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, delegate
+                    {
+                        // end the abandoned call once it finishes; its caller has had the timeout
+                        try { dwd.EndInvoke(ar); } catch { }
+                        ar.AsyncWaitHandle.Close();
+                    }, null, -1, true);
                     throw new System.TimeoutException();
                 }
                 return dwd.EndInvoke(ar);

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Runtime.Serialization;
 using Xunit;
 using MinoTia.EVS.CTSEdit.Utils;
 
@@ -52,10 +53,10 @@ public class UtilsTests
     }
 
     [Fact]
-    public void SerializeToByte_NullOrNotSerializable_GivesNull_DeserializeNullThrows()
+    public void SerializeToByte_NullGivesNull_NotSerializableThrows_DeserializeNullThrows()
     {
         Assert.Null(Utils.SerializeToByte(null));
-        Assert.Null(Utils.SerializeToByte(new UtilsTests()));
+        Assert.Throws<SerializationException>(() => Utils.SerializeToByte(new UtilsTests()));
         Assert.Throws<ArgumentNullException>(() => Utils.DeserializeFromByte<object>(null));
     }
 }
