@@ -24,8 +24,8 @@ namespace MinoTia.EVS.CTSEdit.Utils
             {
                 DoWorkDelegate dwd = new DoWorkDelegate(DoWork);
                 AsyncResult ar = (AsyncResult)dwd.BeginInvoke(o, type, name, p, null, null);
-                bool isTimedout = ar.AsyncWaitHandle.WaitOne(timeout == 0 ? -1 : timeout, false);
-                if (!isTimedout)
+                bool isCompleted = ar.AsyncWaitHandle.WaitOne(timeout == 0 ? -1 : timeout, false);
+                if (!isCompleted)
                 {
                     ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, delegate
                     {
