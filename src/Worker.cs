@@ -24,7 +24,7 @@ namespace MinoTia.EVS.CTSEdit.Utils
             {
                 DoWorkDelegate dwd = new DoWorkDelegate(DoWork);
                 AsyncResult ar = (AsyncResult)dwd.BeginInvoke(o, type, name, p, null, null);
-                bool isCompleted = ar.AsyncWaitHandle.WaitOne(timeout == 0 ? -1 : timeout, false);
+                bool isCompleted = ar.AsyncWaitHandle.WaitOne(timeout == 0 ? Timeout.Infinite : timeout, false);
                 if (!isCompleted)
                 {
                     ThreadPool.RegisterWaitForSingleObject(ar.AsyncWaitHandle, delegate
@@ -32,7 +32,7 @@ namespace MinoTia.EVS.CTSEdit.Utils
                         // end the abandoned call once it finishes; its caller has had the timeout
                         try { dwd.EndInvoke(ar); } catch { }
                         ar.AsyncWaitHandle.Close();
-                    }, null, -1, true);
+                    }, null, Timeout.Infinite, true);
                     throw new System.TimeoutException();
                 }
                 return dwd.EndInvoke(ar);
