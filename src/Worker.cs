@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
 using System.Transactions;
 
 
@@ -23,7 +22,7 @@ namespace MinoTia.EVS.CTSEdit.Utils
             try
             {
                 DoWorkDelegate dwd = new DoWorkDelegate(DoWork);
-                AsyncResult ar = (AsyncResult)dwd.BeginInvoke(o, type, name, p, null, null);
+                IAsyncResult ar = dwd.BeginInvoke(o, type, name, p, null, null);
                 bool isCompleted = ar.AsyncWaitHandle.WaitOne(timeout == 0 ? Timeout.Infinite : timeout, false);
                 if (!isCompleted)
                 {
