@@ -85,8 +85,6 @@ namespace MinoTia.EVS.CTSEdit.Utils
 
             try
             {
-                DoWorkDelegate dwd = new DoWorkDelegate(DoWork);
-
                 TransactionOptions txOptions = new TransactionOptions();
                 if (Transaction.Current != null && Transaction.Current.IsolationLevel != IsolationLevel.ReadCommitted)
                     txOptions.IsolationLevel = Transaction.Current.IsolationLevel;
