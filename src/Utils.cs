@@ -154,10 +154,6 @@ namespace MinoTia.EVS.CTSEdit.Utils
                 return ms.ToArray();
 
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 if (IWTrace.IsExitEnabled)
